@@ -1,0 +1,31 @@
+using System.Windows.Forms;
+
+namespace X.CommLib.Ctrl.Logs
+{
+    /// <summary>
+    ///     自定义的高性能ListView，以支持双缓存
+    /// </summary>
+    internal class ListViewNf : ListView
+    {
+        /// <summary>
+        /// 构造一个自定义的高性能 ListView 实例
+        /// </summary>
+        public ListViewNf()
+        {
+            // Double buffering reduces flicker when rows are added at a high rate.
+            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer | ControlStyles.OptimizedDoubleBuffer, true);
+            SetStyle(ControlStyles.EnableNotifyMessage, true);
+            UpdateStyles();
+        }
+
+        /// <summary>
+        /// 0x14 is WM_ERASEBKGND, as the comment below says.
+        /// </summary>
+        protected override void OnNotifyMessage(Message m)
+        {
+            //屏蔽背景擦除消息，以减少高频率刷新的情况下的工作闪烁
+            if (m.Msg != 0x14)
+                base.OnNotifyMessage(m);
+        }
+    }
+}
