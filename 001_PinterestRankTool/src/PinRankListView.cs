@@ -148,7 +148,6 @@ namespace PinterestRankTool
             catch (Exception ex)
             {
                 MessageBoxHelper.ShowError(this, "打开链接失败！", "打开链接失败！", ex, true, null);
-                throw;
             }
         }
 

@@ -207,7 +207,7 @@ namespace PinterestRankTool
 
                 this.itemListView.Items.AddRange(items.ToArray());
 
-                string message = string.Format("从文件中读取了{0}个{1}", this.ItemType, items.Count);
+                string message = string.Format("从文件中读取了{0}个{1}", items.Count, this.ItemType);
                 MessageBoxHelper.ShowInfo(this, message, "成功");
             }
             catch (Exception ex)

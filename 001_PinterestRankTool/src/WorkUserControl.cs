@@ -102,9 +102,9 @@ namespace PinterestRankTool
             catch (Exception e)
             {
                 MessageBoxHelper.ShowError(this, "导出排名数据失敗", "导出排名数据失敗", e, true);
+                return;
             }
 
-            // Also reached after a failed export, because the catch does not return.
             ExportHelper.TryOpenExportFileDirectory(filePath, this);
         }
 

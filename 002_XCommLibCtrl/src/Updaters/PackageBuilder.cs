@@ -4,7 +4,6 @@ using System.IO;
 using Ionic.Zip;
 using X.CommLib.Ctrl.Updaters;
 using X.CommLib.Logs;
-using X.CommLib.Parsers;
 using System.Text;
 
 namespace X.CommLib.Ctrl.Updaters

@@ -1,0 +1,7 @@
+namespace PinterestRankTool
+{
+    public static class ProductNames
+    {
+        public const string SettingFileName = "PinterestRankTool.json";
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using X.CommLib.Logs;
+
+namespace X.CommLib.Ctrl.Updaters
+{
+    public class DownloadProcessEventArgs : EventArgs
+    {
+        public DownloadProcessEventArgs(FileItem fileItem, int index, int count)
+        {
+            FileItem = fileItem;
+            Index = index;
+            Count = count;
+        }
+
+        public FileItem FileItem { get; }
+
+        /// <summary>
+        /// How many files are done, this one included.
+        /// </summary>
+        public int Index { get; }
+
+        public int Count { get; }
+    }
+
+    /// <summary>
+    /// Fetches a package's files, each address taken relative to the index address.
+    /// </summary>
+    public class Downloader : NormalLogginger
+    {
+        private readonly Package package;
+
+        public Downloader(Package package)
+        {
+            this.package = package;
+        }
+
+        public EventHandler<DownloadProcessEventArgs> OnDownloadProcessEvent;
+
+        public void Download(string tempDir, string indexUrl)
+        {
+            var baseUri = new Uri(indexUrl);
+            var fileItems = package.FileItems;
+            for (var i = 0; i < fileItems.Length; i++)
+            {
+                var item = fileItems[i];
+                var address = new Uri(baseUri, item.Uri).AbsoluteUri;
+                var filePath = Path.Combine(tempDir, item.Uri);
+                Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+
+                PostLoggingMessage($"下载文件：{address}");
+                using (var client = new WebDownloadClient())
+                {
+                    client.Download(address, filePath);
+                }
+
+                OnDownloadProcessEvent?.Invoke(this, new DownloadProcessEventArgs(item, i + 1, fileItems.Length));
+            }
+        }
+    }
+}

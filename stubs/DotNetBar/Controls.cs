@@ -1,0 +1,61 @@
+// Stand-in for the DevComponents DotNetBar suite: each control is the Windows Forms control of its
+// kind; the styling members are plain values.
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace DevComponents.DotNetBar
+{
+    public class ButtonX : Button
+    {
+        public eButtonColor ColorTable { get; set; }
+
+        public eDotNetBarStyle Style { get; set; }
+    }
+
+    public class LabelX : Label
+    {
+        public ElementStyle BackgroundStyle { get; } = new ElementStyle();
+    }
+
+    public class PanelEx : Panel
+    {
+        public Color CanvasColor { get; set; }
+
+        public eDotNetBarStyle ColorSchemeStyle { get; set; }
+
+        public Color DisabledBackColor { get; set; }
+
+        public ElementStyle Style { get; } = new ElementStyle();
+    }
+}
+
+namespace DevComponents.DotNetBar.Controls
+{
+    public class ListViewEx : ListView
+    {
+        public ElementStyle Border { get; } = new ElementStyle();
+
+        public Color DisabledBackColor { get; set; }
+    }
+
+    public class ComboBoxEx : ComboBox
+    {
+        public eDotNetBarStyle Style { get; set; }
+
+        /// <summary>
+        /// A plain value: the items are drawn by the combo box itself.
+        /// </summary>
+        public new DrawMode DrawMode { get; set; }
+    }
+
+    public class TextBoxX : TextBox
+    {
+        public ElementStyle Border { get; } = new ElementStyle();
+
+        public Color DisabledBackColor { get; set; }
+
+        public bool PreventEnterBeep { get; set; }
+
+        public string WatermarkText { get; set; }
+    }
+}
