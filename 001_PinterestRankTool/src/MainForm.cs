@@ -68,9 +68,12 @@ namespace PinterestRankTool
             // 
             // MainForm
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 17F);
+            this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(774, 538);
             this.Controls.Add(this.workUserControl);
             this.Controls.Add(this.statusPanel);
+            this.Font = new System.Drawing.Font("微软雅黑", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 134);
             this.Name = "MainForm";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Pinterest 排名工具";

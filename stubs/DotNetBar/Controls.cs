@@ -7,6 +7,13 @@ namespace DevComponents.DotNetBar
 {
     public class ButtonX : Button
     {
+        public ButtonX()
+        {
+            // Mono leaves out a caption whose fallback Chinese font is taller than the text area;
+            // a negative padding gives it the button's full height.
+            Padding = new Padding(0, -4, 0, -4);
+        }
+
         public eButtonColor ColorTable { get; set; }
 
         public eDotNetBarStyle Style { get; set; }

@@ -91,7 +91,7 @@ namespace DevComponents.DotNetBar
 
         internal void AddTab(TabItem item)
         {
-            var button = new Button { Text = item.Text, AutoSize = true, Tag = item, FlatStyle = FlatStyle.Flat };
+            var button = new Button { Text = item.Text, AutoSize = true, Tag = item, FlatStyle = FlatStyle.System };
             button.Click += (sender, e) => SelectedTabIndex = Tabs.IndexOf(item);
             strip.Controls.Add(button);
             if (item.AttachedControl != null && !Controls.Contains(item.AttachedControl))
