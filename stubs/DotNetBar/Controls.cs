@@ -53,6 +53,15 @@ namespace DevComponents.DotNetBar.Controls
         /// A plain value: the items are drawn by the combo box itself.
         /// </summary>
         public new DrawMode DrawMode { get; set; }
+
+        /// <summary>
+        /// Choosing an item changes the text, so TextChanged follows, as on Windows.
+        /// </summary>
+        protected override void OnSelectedIndexChanged(System.EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            if (DropDownStyle == ComboBoxStyle.DropDownList) OnTextChanged(e);
+        }
     }
 
     public class TextBoxX : TextBox
