@@ -45,6 +45,16 @@ namespace Tests
             Assert.True(shown.WaitOne(30000), "the form did not show");
         }
 
+        /// <summary>
+        /// Runs a call on the UI thread, where a dialog that it opens gets its message loop.
+        /// </summary>
+        public static T OnUiThread<T>(Func<T> func)
+        {
+            var result = default(T);
+            Host.Invoke((MethodInvoker)(() => result = func()));
+            return result;
+        }
+
         private static Form StartHost()
         {
             Form host = null;
@@ -52,7 +62,7 @@ namespace Tests
             var thread = new Thread(() =>
             {
                 host = new Form { ShowInTaskbar = false };
-                host.Load += (sender, e) => ready.Set();
+                host.Shown += (sender, e) => ready.Set();
                 Application.Run(host);
             }) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
@@ -149,7 +159,7 @@ namespace Tests
 
         public void Dispose()
         {
-            Do(() => Form.Close());
+            if (!Form.IsDisposed) Do(() => Form.Close());
             MessageBoxHelper.CustomerMessageBoxFunc = null;
         }
     }

@@ -42,16 +42,18 @@ namespace PinterestStandIn
             {
                 while (listener.IsListening)
                 {
+                    HttpListenerContext context;
                     try
                     {
-                        Answer(listener.GetContext());
+                        context = listener.GetContext();
                     }
-                    catch (HttpListenerException)
+                    catch (Exception)
                     {
+                        // The listener was closed.
+                        return;
                     }
-                    catch (ObjectDisposedException)
-                    {
-                    }
+
+                    Answer(context);
                 }
             }) { IsBackground = true }.Start();
         }
