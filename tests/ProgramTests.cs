@@ -173,6 +173,18 @@ namespace Tests
         }
 
         [Fact]
+        public void HelpAndHomeLinksOpenTheirAddressesOrSayWhyNot()
+        {
+            using (var ui = new Ui(() => new MainForm()))
+            {
+                // No browser here: each click ends in the error box rather than an exception.
+                ui.Do(() => Ui.Call(Part<LinkLabel>(ui, "helpLinkLabel"), "OnClick", EventArgs.Empty));
+                ui.Do(() => Ui.Call(Part<PictureBox>(ui, "homePictureBox"), "OnClick", EventArgs.Empty));
+                Assert.Equal(2, ui.Boxes.Count(box => box.StartsWith("发生未知错误。")));
+            }
+        }
+
+        [Fact]
         public void ReportMenuCopiesItemInfoAndALinkThatFailsToOpenShowsABox()
         {
             using (var ui = new Ui(() => new Form()))
