@@ -5,20 +5,20 @@ using System.Drawing;
 
 namespace DevComponents.DotNetBar
 {
-    public enum eCornerType { Square, Rounded }
+    public enum eCornerType { Square }
 
     public enum eDotNetBarStyle { OfficeMobile2014 }
 
     public enum eButtonColor { OrangeWithBackground }
 
-    public enum eColorSchemePart { None, PanelBackground, PanelBorder, PanelText }
+    public enum eColorSchemePart { PanelBackground, PanelBorder, PanelText }
 
-    public enum eBorderType { None, SingleLine }
+    public enum eBorderType { SingleLine }
 
     [Flags]
-    public enum eBorderSide { None = 0, Left = 1, Right = 2, Top = 4, Bottom = 8 }
+    public enum eBorderSide { None = 0, Left = 1, Right = 2, Bottom = 4 }
 
-    public enum eDockSide { None, Document }
+    public enum eDockSide { Document }
 
     public enum eTabStripStyle { Metro }
 

@@ -6,14 +6,11 @@ namespace X.CommLib.Ctrl.Updaters
 {
     public class DownloadProcessEventArgs : EventArgs
     {
-        public DownloadProcessEventArgs(FileItem fileItem, int index, int count)
+        public DownloadProcessEventArgs(int index, int count)
         {
-            FileItem = fileItem;
             Index = index;
             Count = count;
         }
-
-        public FileItem FileItem { get; }
 
         /// <summary>
         /// How many files are done, this one included.
@@ -54,7 +51,7 @@ namespace X.CommLib.Ctrl.Updaters
                     client.Download(address, filePath);
                 }
 
-                OnDownloadProcessEvent?.Invoke(this, new DownloadProcessEventArgs(item, i + 1, fileItems.Length));
+                OnDownloadProcessEvent?.Invoke(this, new DownloadProcessEventArgs(i + 1, fileItems.Length));
             }
         }
     }
