@@ -152,13 +152,20 @@ namespace Tests
 
                 var report = Part<RankReportUserControl>(ui, "rankReportUserControl");
                 var tabs = Ui.Field<DevComponents.DotNetBar.TabControl>(report, "mainTabControl");
-                Assert.Equal(new[] { "example.com", "other.net", "전체" }, ui.Get(() => tabs.Tabs.Cast<TabItem>().Select(tab => tab.Text).OrderBy(text => text, StringComparer.Ordinal).ToArray()));
+                var strip = ui.Get(() => tabs.Controls.OfType<FlowLayoutPanel>().Single());
+                Assert.Equal(new[] { "example.com", "other.net", "전체" }, ui.Get(() => strip.Controls.Cast<Control>().Select(tab => tab.Text).OrderBy(text => text, StringComparer.Ordinal).ToArray()));
+                Assert.True(ui.Get(() => Ui.Field<TabControlPanel>(report, "mainTabControlPanel").Top >= strip.Bottom), "the page lies under the tab strip");
 
-                var rows = ui.Get(() => Ui.Field<ListViewEx>(Ui.Field<PinRankListView>(report, "mainPinRankListView"), "itemListViewEx").Items.Cast<ListViewItem>().ToArray());
+                var list = Ui.Field<ListViewEx>(Ui.Field<PinRankListView>(report, "mainPinRankListView"), "itemListViewEx");
+                var rows = ui.Get(() => list.Items.Cast<ListViewItem>().ToArray());
                 var garden = rows.Where(row => row.SubItems[1].Text == "garden").Select(row => row.SubItems[2].Text + " " + row.SubItems[0].Text).ToArray();
                 Assert.Equal(new[] { "1 example.com", "2 other.net", "4 example.com", "7 example.com", "8 other.net", "9 example.com", "10 other.net", "12 example.com", "15 example.com", "16 other.net", "17 example.com", "18 other.net", "20 example.com", "23 example.com" },
                     garden.OrderBy(text => int.Parse(text.Split(' ')[0])));
                 Assert.All(rows, row => Assert.Equal(row.SubItems[0].Text == "example.com", row.SubItems[0].Font.Bold));
+                // A row is drawn in its own font: each row on screen must be bold for the main domain.
+                var shown = ui.Get(() => rows.Where(row => list.ClientRectangle.IntersectsWith(row.Bounds)).ToArray());
+                Assert.Contains(shown, row => row.SubItems[0].Text == "example.com");
+                Assert.True(Ui.Wait(() => ui.Get(() => shown.All(row => row.Font.Bold == (row.SubItems[0].Text == "example.com")))), "main-domain rows are drawn bold");
 
                 var export = Path.Combine(folder, "ranks.csv");
                 Click(ui, Panel(ui), "exportButtonX");

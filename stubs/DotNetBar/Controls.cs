@@ -40,9 +40,38 @@ namespace DevComponents.DotNetBar.Controls
 {
     public class ListViewEx : ListView
     {
+        /// <summary>
+        /// Each row is drawn in its first sub-item's font, as on Windows, where the two are one;
+        /// Mono keeps them apart and draws the row in the item's own font.
+        /// </summary>
+        public ListViewEx()
+        {
+            OwnerDraw = true;
+            DrawColumnHeader += (sender, e) => e.DrawDefault = true;
+            DrawItem += (sender, e) =>
+            {
+                var font = e.Item.SubItems[0].Font;
+                if (!font.Equals(e.Item.Font)) e.Item.Font = font;
+                e.DrawDefault = true;
+            };
+        }
+
         public ElementStyle Border { get; } = new ElementStyle();
 
         public Color DisabledBackColor { get; set; }
+
+        /// <summary>
+        /// Mono leaves the header unshown when the list was laid out inside a hidden page: laying
+        /// the header out anew shows it.
+        /// </summary>
+        protected override void OnVisibleChanged(System.EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (!Visible || HeaderStyle == ColumnHeaderStyle.None) return;
+            var style = HeaderStyle;
+            HeaderStyle = ColumnHeaderStyle.None;
+            HeaderStyle = style;
+        }
     }
 
     public class ComboBoxEx : ComboBox

@@ -47,6 +47,12 @@ namespace DevComponents.DotNetBar
 
         public TabsCollection Tabs { get; }
 
+        /// <summary>
+        /// The area below the strip, where the docked pages lie: Mono's Control leaves out the padding.
+        /// </summary>
+        public override Rectangle DisplayRectangle => new Rectangle(Padding.Left, Padding.Top,
+            ClientSize.Width - Padding.Horizontal, ClientSize.Height - Padding.Vertical);
+
         public bool CanReorderTabs { get; set; }
 
         public Font SelectedTabFont { get; set; }
@@ -68,7 +74,7 @@ namespace DevComponents.DotNetBar
         }
 
         /// <summary>
-        /// Shows the selected tab's page and marks its button.
+        /// Shows the selected tab's page, captions every button with its tab's text and marks the selected one.
         /// </summary>
         public void RecalcLayout()
         {
@@ -78,6 +84,7 @@ namespace DevComponents.DotNetBar
             {
                 var selected = i == selectedTabIndex;
                 var button = strip.Controls[i];
+                button.Text = Tabs[i].Text;
                 button.Font = selected && SelectedTabFont != null ? SelectedTabFont : Font;
                 if (Tabs[i].AttachedControl != null) Tabs[i].AttachedControl.Visible = selected;
             }
