@@ -65,7 +65,7 @@ namespace Tests
                 {
                     return;
                 }
-                var path = Path_(Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/'));
+                var path = Path_(Uri.UnescapeDataString(context.Request.RawUrl).TrimStart('/'));
                 if (File.Exists(path))
                 {
                     var bytes = File.ReadAllBytes(path);
@@ -110,6 +110,20 @@ namespace Tests
             Assert.Equal("说明", File.ReadAllText(result.ReadmePath));
             Assert.Equal("http://localhost/notes", result.WebLink);
             Directory.Delete(result.Clean[0], true);
+        }
+
+        [Fact]
+        public void NamesWithAHashOrChineseLettersUpdateATargetThatEndsInASeparator()
+        {
+            Write("source/C# notes.txt", "notes");
+            Write("source/sub/说明.txt", "中文");
+            Write("my target/app.txt", "version one");
+            Build();
+
+            var result = new UpdateHelper().Update(indexUrl, Path_("my target") + Path.DirectorySeparatorChar, new Version(1, 0));
+
+            Assert.Equal("notes", File.ReadAllText(Path.Combine(result.Source, "C# notes.txt")));
+            Assert.Equal("中文", File.ReadAllText(Path.Combine(result.Source, "sub", "说明.txt")));
         }
 
         [Fact]
@@ -161,14 +175,22 @@ namespace Tests
         [Fact]
         public void UpdateResultStartsItsUpdaterWithArgumentsItCanReadBack()
         {
-            var result = new UpdateResult(true) { Source = "/tmp/new files", Target = "/opt/app", Clean = new[] { "a", "b" } };
+            var result = new UpdateResult(true) { Source = "/tmp/new files", Target = @"C:\Program Files\My App\", WebLink = @"a \""quoted\"" b", Clean = new[] { "a", "b" } };
             result.EnableWait(42, 15);
 
-            Assert.Equal("-Source \"/tmp/new files\" -Target /opt/app -AfterRunApp \"\" -ReadmePath \"\" -WebLink \"\" -Clean \"a; b\" -WaitParentExit True -ParentProcessId 42 -WaitParentExitTimeOut 15",
-                Ui.Call(result, "GetStartArguments"));
             Assert.Equal("没有定义更新程序", Assert.Throws<ApplicationException>(() => result.StartUpdateApp()).Message);
             result.RunApp = Path_("missing.exe");
             Assert.Throws<FileNotFoundException>(() => result.StartUpdateApp());
+
+            // The updater here is a script that writes each argument it gets on a line of its own.
+            result.RunApp = Path_("updater.sh");
+            File.WriteAllText(result.RunApp, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$0.tmp\" && mv \"$0.tmp\" \"$0.args\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + result.RunApp + "\"").WaitForExit();
+            result.StartUpdateApp();
+
+            Assert.True(Ui.Wait(() => File.Exists(result.RunApp + ".args")));
+            Assert.Equal(new[] { "-Source", "/tmp/new files", "-Target", @"C:\Program Files\My App\", "-AfterRunApp", "", "-ReadmePath", "", "-WebLink", @"a \""quoted\"" b",
+                "-Clean", "a; b", "-WaitParentExit", "True", "-ParentProcessId", "42", "-WaitParentExitTimeOut", "15" }, File.ReadAllLines(result.RunApp + ".args"));
         }
     }
 }

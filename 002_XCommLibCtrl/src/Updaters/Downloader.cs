@@ -41,7 +41,9 @@ namespace X.CommLib.Ctrl.Updaters
             for (var i = 0; i < fileItems.Length; i++)
             {
                 var item = fileItems[i];
-                var address = new Uri(baseUri, item.Uri).AbsoluteUri;
+                // Each segment is escaped, so that a '#', a space or any other letter stays in the name.
+                var relative = string.Join("/", Array.ConvertAll(item.Uri.Split('/', '\\'), Uri.EscapeDataString));
+                var address = new Uri(baseUri, relative).AbsoluteUri;
                 var filePath = Path.Combine(tempDir, item.Uri);
                 Directory.CreateDirectory(Path.GetDirectoryName(filePath));
 

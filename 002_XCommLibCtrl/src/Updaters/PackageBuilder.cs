@@ -156,7 +156,7 @@ namespace X.CommLib.Ctrl.Updaters
         {
             string sourceName = Path.GetFileName(targetPath);
             string targetDir = Path.GetDirectoryName(targetPath);
-            using (var zipFile = new global::Ionic.Zip.ZipFile(sourcePath))
+            using (var zipFile = new global::Ionic.Zip.ZipFile(sourcePath, Encoding.Default))
             {
                 var zipEntry = zipFile[sourceName];
                 if (zipEntry == null)

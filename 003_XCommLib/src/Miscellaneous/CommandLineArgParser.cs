@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace X.CommLib.Miscellaneous
 {
@@ -21,8 +22,10 @@ namespace X.CommLib.Miscellaneous
         public void AddArgs(string key, string value)
         {
             value = value ?? string.Empty;
+            // Quoted as the Windows command line reads it: the backslashes just before a quote, the
+            // closing one included, are doubled, so that the value is read back as it was given.
             if (value.Length == 0 || value.IndexOfAny(new[] { ' ', '\t', '"' }) >= 0)
-                value = "\"" + value.Replace("\"", "\\\"") + "\"";
+                value = "\"" + Regex.Replace(Regex.Replace(value, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\"";
 
             if (builder.Length > 0) builder.Append(' ');
             builder.Append('-').Append(key).Append(' ').Append(value);
