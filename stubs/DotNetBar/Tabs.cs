@@ -98,7 +98,7 @@ namespace DevComponents.DotNetBar
 
         internal void AddTab(TabItem item)
         {
-            var button = new Button { Text = item.Text, AutoSize = true, Tag = item, FlatStyle = FlatStyle.System };
+            var button = new Button { AutoSize = true, Tag = item, FlatStyle = FlatStyle.System };
             button.Click += (sender, e) => SelectedTabIndex = Tabs.IndexOf(item);
             strip.Controls.Add(button);
             if (item.AttachedControl != null && !Controls.Contains(item.AttachedControl))

@@ -25,7 +25,7 @@ namespace X.CommLib.Miscellaneous
             // Quoted as the Windows command line reads it: the backslashes just before a quote, the
             // closing one included, are doubled, so that the value is read back as it was given.
             if (value.Length == 0 || value.IndexOfAny(new[] { ' ', '\t', '"' }) >= 0)
-                value = "\"" + Regex.Replace(Regex.Replace(value, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\"";
+                value = "\"" + Regex.Replace(value, @"(\\+)(?=""|$)", "$1$1").Replace("\"", "\\\"") + "\"";
 
             if (builder.Length > 0) builder.Append(' ');
             builder.Append('-').Append(key).Append(' ').Append(value);
