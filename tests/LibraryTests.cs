@@ -184,10 +184,12 @@ namespace Tests
         public void UserInputCodeParserReturnsTheTypedCodeAndRefusesAnEmptyOne()
         {
             var image = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pins.json"));
-            Func<string, string> answer = typed =>
+            Func<string, Form, string> answer = (typed, owner) =>
             {
-                var parser = new UserInputCodeParser();
-                var task = Task.Run(() => parser.GetUserCode("验证码", "请输入图中的字符", image));
+                var parser = new UserInputCodeParser(owner);
+                Func<string> getUserCode = () => parser.GetUserCode("验证码", "请输入图中的字符", image);
+                // A parser built with an owner is called on the owner's own thread.
+                var task = Task.Run(() => owner == null ? getUserCode() : Ui.OnUiThread(getUserCode));
                 Form dialog = null;
                 Assert.True(Ui.Wait(() => (dialog = Ui.FindForm(form => form is UserCodeInputForm && form.Visible)) != null));
                 dialog.Invoke((MethodInvoker)(() =>
@@ -199,8 +201,12 @@ namespace Tests
                 return task.GetAwaiter().GetResult();
             };
 
-            Assert.Equal("ab12", answer(" ab12 "));
-            Assert.Equal("识别码输入错误", Assert.Throws<ApplicationException>(() => answer("  ")).Message);
+            Assert.Equal("ab12", answer(" ab12 ", null));
+            Assert.Equal("识别码输入错误", Assert.Throws<ApplicationException>(() => answer("  ", null)).Message);
+            using (var ui = new Ui(() => new Form()))
+            {
+                Assert.Equal("cd34", answer("cd34", ui.Form));
+            }
             Assert.Throws<NotImplementedException>(() => NotImplementedUserCodeParser.CreateParser().GetUserCode("t", "d", image));
         }
 

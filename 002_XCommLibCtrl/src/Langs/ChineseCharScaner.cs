@@ -211,6 +211,8 @@ namespace X.CommLib.Ctrl.Langs
 
             MatchEvaluator removeEvaluator = match =>
             {
+                // String and character literals are kept as they are.
+                if (match.Groups[1].Success) return match.Value;
                 // Comments are replaced by spaces while their line breaks are kept, so line
                 // numbers and line counts stay the same.
                 var chars = Array.ConvertAll(match.Value.ToCharArray(), ch => ch == '\r' || ch == '\n' ? ch : ' ');
@@ -218,8 +220,9 @@ namespace X.CommLib.Ctrl.Langs
             };
 
             // Multiline makes $ stop at the end of each line; Singleline lets a block comment
-            // cross lines. Comment markers inside string literals are matched as well.
-            const string pattern = @"(//.*?$)|(/\*.*?\*/)";
+            // cross lines. String and character literals are matched first, so a comment marker
+            // inside one, such as the // of a URL, starts no comment.
+            const string pattern = @"(@""(?:""""|[^""])*""|""(?:\\.|[^""\\\r\n])*""|'(?:\\.|[^'\\\r\n])*')|(//.*?$)|(/\*.*?\*/)";
 
             var newContent = Regex.Replace(content, pattern, removeEvaluator, RegexOptions.Multiline | RegexOptions.Singleline);
 

@@ -21,11 +21,11 @@ namespace X.CommLib.Ctrl.Logs
         /// <summary>
         /// 0x14 is WM_ERASEBKGND, as the comment below says.
         /// </summary>
-        protected override void OnNotifyMessage(Message m)
+        protected override void WndProc(ref Message m)
         {
             //屏蔽背景擦除消息，以减少高频率刷新的情况下的工作闪烁
             if (m.Msg != 0x14)
-                base.OnNotifyMessage(m);
+                base.WndProc(ref m);
         }
     }
 }

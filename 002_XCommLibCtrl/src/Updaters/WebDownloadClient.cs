@@ -37,6 +37,7 @@ namespace X.CommLib.Ctrl.Updaters
 
             while (completedEventArgs == null && DateTime.Now - dt < TimeSpan.FromSeconds(5d))
                 Thread.Sleep(TimeSpan.FromMilliseconds(300d));
+            DownloadFileCompleted -= handler;
 
             if (completedEventArgs == null)
                 throw new ApplicationException("无法获取下载完成状态");

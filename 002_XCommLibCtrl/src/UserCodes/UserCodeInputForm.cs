@@ -104,13 +104,14 @@ namespace X.CommLib.Ctrl.UserCodes
 
         /// <summary>
         /// The picture box loads from a path, so the bytes go to a new temp file. The path is kept
-        /// so FormClosing can delete it. File.WriteAllBytes throws on null data.
+        /// so a refresh or FormClosing can delete it. File.WriteAllBytes throws on null data.
         /// </summary>
         private void UpdateUserCodeImage(byte[] userCodeData)
         {
             string tempFileName = Path.GetTempFileName();
             File.WriteAllBytes(tempFileName, userCodeData);
             userCodePictureBox.ImageLocation = tempFileName;
+            if (!string.IsNullOrEmpty(userCodeImgPath)) File.Delete(userCodeImgPath);
             userCodeImgPath = tempFileName;
         }
 

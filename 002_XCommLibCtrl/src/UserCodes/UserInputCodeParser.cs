@@ -34,9 +34,10 @@ namespace X.CommLib.Ctrl.UserCodes
         public string GetUserCode(string title, string desc, byte[] userCodeData)
         {
             // Blocks the caller until the dialog closes. The dialog runs on a new STA thread, or
-            // on the owner's UI thread when the owner needs marshalling.
+            // on the owner's UI thread when the owner needs marshalling, or right here when this
+            // is the owner's UI thread.
             string userCode = string.Empty;
-            var thread = new Thread(() =>
+            ThreadStart getUserCode = () =>
             {
 
                 var owner = GetOwner();
@@ -53,6 +54,7 @@ namespace X.CommLib.Ctrl.UserCodes
                     }
 
                     userCode = userCodeInputForm.GetUserCode(title, desc, userCodeData, owner);
+                    userCodeInputForm.Dispose();
                 };
 
                 // Invoke runs the dialog on the owner's thread while this worker thread waits for
@@ -63,12 +65,22 @@ namespace X.CommLib.Ctrl.UserCodes
                     return;
                 }
                 owner.Invoke(action);
-            });
+            };
 
-            // Must be set before Start, since Windows Forms dialogs need an STA thread.
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            // Joining a worker that invokes onto this thread would leave both waiting forever.
+            var callerOwner = GetOwner();
+            if (callerOwner != null && !callerOwner.InvokeRequired)
+            {
+                getUserCode();
+            }
+            else
+            {
+                var thread = new Thread(getUserCode);
+                // Must be set before Start, since Windows Forms dialogs need an STA thread.
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                thread.Join();
+            }
 
             // Empty covers Cancel, timeout and blank input, because the form trims the text.
             if (string.IsNullOrEmpty(userCode))
