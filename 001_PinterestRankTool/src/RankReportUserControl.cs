@@ -48,24 +48,30 @@ namespace PinterestRankTool
 					// Each tab's attached panel must also leave Controls, or it stays inside the
 					// tab control.
 					tabItems.ToList().ForEach(item => this.mainTabControl.Controls.Remove(item.AttachedControl));
+					// The removed tabs are disposed with their panels and list views, freeing their windows.
+					tabItems.ToList().ForEach(item => { item.AttachedControl.Dispose(); item.Dispose(); });
 				}));
 			}
 		}
 
 		private void AddPinRankItem(string domain, PinRankItem pinRankItem)
 		{
-			PinRankListView listView;
+			PinRankListView listView = null;
 
 			// The check and the add share one lock, so two threads adding the same domain get a
-			// single tab.
-			lock (this)
+			// single tab. Both run on the UI thread, so no worker waits for it while holding the
+			// lock that Clear takes there.
+			this.Invoke(() =>
 			{
-				if (!pinRankListViews.TryGetValue(domain, out listView))
+				lock (this)
 				{
-					listView = CreatePinRankListView(domain);
-					pinRankListViews.Add(domain, listView);
+					if (!pinRankListViews.TryGetValue(domain, out listView))
+					{
+						listView = CreatePinRankListView(domain);
+						pinRankListViews.Add(domain, listView);
+					}
 				}
-			}
+			});
 
 			listView.AddPinRankItems(new [] { pinRankItem });
 		}

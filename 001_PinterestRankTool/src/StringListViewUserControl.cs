@@ -86,10 +86,12 @@ namespace PinterestRankTool
 
             if (addWindow.ShowDialog() != DialogResult.OK)
             {
+                addWindow.Dispose();
                 return;
             }
 
             string itemValue = addWindow.ItemValue;
+            addWindow.Dispose();
 
             // The dialog's value is added as returned, with no trim or duplicate check.
             ListViewItem newItem = new ListViewItem(itemValue);

@@ -109,7 +109,7 @@ namespace DevComponents.DotNetBar
 
         internal void RemoveTab(int index)
         {
-            strip.Controls.RemoveAt(index);
+            strip.Controls[index].Dispose();
             if (selectedTabIndex >= index && selectedTabIndex > 0) selectedTabIndex--;
             RecalcLayout();
         }
