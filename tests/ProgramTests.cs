@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
@@ -175,6 +177,16 @@ namespace Tests
                 var lines = File.ReadAllLines(export);
                 Assert.Equal("Domain,Keyword,Index,Url,PinUrl,IdMainDomain", lines[0]);
                 Assert.Contains($"example.com,garden,1,https://example.com/a,http://127.0.0.1:{port}/pin/1001/,True", lines);
+
+                // The UI thread clears the report while a worker adds a new domain's row: both go on.
+                var cleared = Task.Run(() => ui.Do(() =>
+                {
+                    new Thread(() => Ui.Call(report, "AddPinRankItem", "third.org", new PinRankItem { Domain = "third.org", Keyword = "garden", Index = 5 })).Start();
+                    Thread.Sleep(500);
+                    report.Clear();
+                }));
+                Assert.True(Ui.Wait(() => cleared.IsCompleted, 10), "Clear waits forever for the worker");
+                Assert.True(Ui.Wait(() => ui.Get(() => strip.Controls.Cast<Control>().Select(tab => tab.Text).OrderBy(text => text, StringComparer.Ordinal).SequenceEqual(new[] { "third.org", "전체" }))));
             }
             Environment.SetEnvironmentVariable("PINTEREST_URL", null);
         }
