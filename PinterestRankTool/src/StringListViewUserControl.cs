@@ -43,12 +43,8 @@ namespace PinterestRankTool
             {
                 // Returns the row texts in display order, which is ascending because Sorting is
                 // set when the control loads.
-                string[] lines = this.itemListView.GetControlValue(listView =>
-                {
-                    IEnumerable<string> list = listView.Items.Cast<ListViewItem>().Select(item => item.Text);
-                    return list.ToArray();
-                });
-                return lines;
+                return this.itemListView.GetControlValue(listView =>
+                    listView.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray());
             }
             set
             {
@@ -250,7 +246,7 @@ namespace PinterestRankTool
             var ofd = new OpenFileDialog()
             {
                 Title = string.Format("选择含{0}的文件", this.ItemType),
-                Filter = string.Format("所有文件|*.*|逗号分割|*.csv|Text|*.txt", this.ItemType),
+                Filter = "所有文件|*.*|逗号分割|*.csv|Text|*.txt",
                 InitialDirectory = initialDirectory,
                 Multiselect = true
             };

@@ -94,19 +94,18 @@ namespace X.CommLib.Ctrl.Logs
                 ctrls = _statusBars.ToArray();
             }
 
-            foreach (var ctrl0 in ctrls)
+            foreach (var ctrl in ctrls)
             {
                 // Disposed controls are skipped but stay attached until DetachStatusBar is called.
-                if (ctrl0.IsDisposed) continue;
-                var ctrl = ctrl0;
+                if (ctrl.IsDisposed) continue;
                 MethodInvoker action = delegate
                 {
                     ctrl.Text = args.Message;
                 };
                 // BeginInvoke does not wait, so a logging thread is never blocked by the UI
                 // thread; calls from the UI thread update the text at once.
-                if (ctrl0.InvokeRequired)
-                    ctrl0.BeginInvoke(action);
+                if (ctrl.InvokeRequired)
+                    ctrl.BeginInvoke(action);
                 else action();
             }
         }

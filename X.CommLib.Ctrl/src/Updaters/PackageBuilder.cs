@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Ionic.Zip;
-using X.CommLib.Ctrl.Updaters;
 using X.CommLib.Logs;
 using System.Text;
 
@@ -134,7 +133,7 @@ namespace X.CommLib.Ctrl.Updaters
 
             FileInfo info = new FileInfo(targetPath);
             if (info.Length != size)
-                throw new ApplicationException(string.Format("文件大小校验失败"));
+                throw new ApplicationException("文件大小校验失败");
         }
 
         private string UnpackFile(string sourcePath, string targetPath, FileItem.CompressFormat compression)
@@ -156,7 +155,7 @@ namespace X.CommLib.Ctrl.Updaters
         {
             string sourceName = Path.GetFileName(targetPath);
             string targetDir = Path.GetDirectoryName(targetPath);
-            using (var zipFile = new global::Ionic.Zip.ZipFile(sourcePath, Encoding.Default))
+            using (var zipFile = new ZipFile(sourcePath, Encoding.Default))
             {
                 var zipEntry = zipFile[sourceName];
                 if (zipEntry == null)
@@ -195,7 +194,7 @@ namespace X.CommLib.Ctrl.Updaters
             string targetPath = Path.Combine(target, zipFileName);
 
             CreateDirectory(targetPath);
-            using (var zipFile = new ZipFile(System.Text.Encoding.Default))
+            using (var zipFile = new ZipFile(Encoding.Default))
             {
                 zipFile.AddFile(sourcePath, string.Empty);
                 zipFile.Save(targetPath);
@@ -242,9 +241,7 @@ namespace X.CommLib.Ctrl.Updaters
                     throw new NotSupportedException(string.Format("无法从以下路径获取目录名：{0}", dir));
 
                 var relative = string.IsNullOrEmpty(relativePath) ? name : Path.Combine(relativePath, name);
-                var fileItemTemp = ScanFiles(dir, relative);
-
-                fileItems.AddRange(fileItemTemp);
+                fileItems.AddRange(ScanFiles(dir, relative));
             }
             return fileItems.ToArray();
         }

@@ -60,8 +60,7 @@ namespace X.CommLib.Ctrl.UserCodes
         {
             // Measured against the deadline set on Load, so the label shows the seconds left, e.g.
             // 42.50.
-            var s = _exitTime - DateTime.Now;
-            var second = s.TotalSeconds;
+            var second = (_exitTime - DateTime.Now).TotalSeconds;
             // Past the deadline the form closes as Cancel, so GetUserCode returns an empty string.
             if (second <= 0)
             {
@@ -98,7 +97,6 @@ namespace X.CommLib.Ctrl.UserCodes
                 
                 var userInfo = string.Format("{0}{1}{2}", "获取验证码数据发生错误", Environment.NewLine, ex.Message);
                 MessageBox.Show(userInfo,"获取验证码数据发生错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                string.Format("{0}{1}{2}", userInfo, Environment.NewLine, ex);
             }
         }
 
@@ -180,7 +178,7 @@ namespace X.CommLib.Ctrl.UserCodes
             // 
             // userCodePictureBox
             // 
-            userCodePictureBox.Anchor = ((AnchorStyles)AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+            userCodePictureBox.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right));
             userCodePictureBox.Location = new System.Drawing.Point(15, 51);
             userCodePictureBox.Name = "userCodePictureBox";
             userCodePictureBox.Size = new System.Drawing.Size(235, 76);
