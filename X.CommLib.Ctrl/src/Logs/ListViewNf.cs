@@ -19,7 +19,7 @@ namespace X.CommLib.Ctrl.Logs
         }
 
         /// <summary>
-        /// 0x14 is WM_ERASEBKGND, as the comment below says.
+        /// 0x14 is WM_ERASEBKGND.
         /// </summary>
         protected override void WndProc(ref Message m)
         {
