@@ -18,7 +18,7 @@ namespace X.CommLib.Ctrl.Forms
         public static void BeginInvoke(this Control control, MethodInvoker action)
         {
             if (control.IsHandleCreated)
-                control.BeginInvoke((Delegate)action);
+                control.BeginInvoke(action);
             else action();
         }
 
