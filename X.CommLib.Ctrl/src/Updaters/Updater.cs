@@ -90,7 +90,7 @@ namespace X.CommLib.Ctrl.Updaters
 
             try
             {
-                SendBeginLoginMessage();
+                SendBeginUpdateMessage();
                 Package remotePackage = LoadRemotePackage(baseUrl);
 
                 var fileFiltrator = new FileFiltrator(remotePackage, LocalVersion);
@@ -209,7 +209,7 @@ namespace X.CommLib.Ctrl.Updaters
             return package;
         }
 
-        private void SendBeginLoginMessage()
+        private void SendBeginUpdateMessage()
         {
             var info = new[] 
             {
