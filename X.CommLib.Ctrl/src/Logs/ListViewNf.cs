@@ -14,7 +14,6 @@ namespace X.CommLib.Ctrl.Logs
         {
             // Double buffering reduces flicker when rows are added at a high rate.
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer | ControlStyles.OptimizedDoubleBuffer, true);
-            SetStyle(ControlStyles.EnableNotifyMessage, true);
             UpdateStyles();
         }
 
