@@ -1,5 +1,5 @@
-// Stand-in for Pinterest's search: answers the search request that PinRankSearcher sends from
-// pins.json, on 127.0.0.1, for the program and its tests.
+// Stand-in for Pinterest's search: answers PinRankSearcher's search request from pins.json, on
+// 127.0.0.1, for the program and its tests.
 using System;
 using System.IO;
 using System.Linq;
